@@ -574,14 +574,7 @@ public partial class HiddenObjectGame : MonoBehaviour {
 				// game.
 				if(recipeUnlockPopup) {
 					Destroy(recipeUnlockPopup.gameObject);
-					SFX.instance.Click();
-					SFX.instance.Woosh();
-					Music.instance.Play();
-					Main.instance.FinishGame(location, Mathf.FloorToInt(score*0.1f));
-					UnloadTextures();
-					// The level object destroys itself here. FinishGame is passed a tenth of the
-					// final score, rounded down, which matches xpGain.
-					Destroy(gameObject);
+					EndLevel();
 				}
 				else if(showingRecipePopup) {
 					showingRecipePopup=false;
@@ -632,7 +625,7 @@ public partial class HiddenObjectGame : MonoBehaviour {
 					hits = Physics.SphereCastAll(ray, 0.075f, 10000f);
 					Transform itemClicked = null;
 					foreach(RaycastHit currentHit in hits) {
-						if(currentHit.transform.gameObject == hintBar) {
+						if(currentHit.transform.gameObject == hintBar.gameObject) {
 							if(tutorial.tutorialStep>7) {
 							tutorial.RecieveMessage(TutorialMessage.clickedHint);
 								
@@ -683,6 +676,20 @@ public partial class HiddenObjectGame : MonoBehaviour {
 		else {
 			lastClickBlockTime = Time.time;
 		}
+	}
+
+	/// <summary>
+	/// Back to the map, after the recipe popup or from the score screen.
+	/// </summary>
+	public void EndLevel() {
+		SFX.instance.Click();
+		SFX.instance.Woosh();
+		Music.instance.Play();
+		Main.instance.FinishGame(location, Mathf.FloorToInt(score*0.1f));
+		UnloadTextures();
+		// The level object destroys itself here. FinishGame is passed a tenth of the
+		// final score, rounded down, which matches xpGain.
+		Destroy(gameObject);
 	}
 
 	void SpawnFloatingLabel(Transform itemClicked, bool isCorrectAnswer) {
@@ -790,11 +797,12 @@ public partial class HiddenObjectGame : MonoBehaviour {
 			iTween.MoveTo(itemClicked.rigidbody.gameObject, iTween.Hash("position", new Vector3(itemClicked.rigidbody.transform.position.x,itemClicked.rigidbody.transform.position.y+0.05f, itemClicked.rigidbody.transform.position.z), "time", 0.25f, "delay", 0f, "easetype", iTween.EaseType.easeOutSine));
 			
 			StartCoroutine(WaitAndKill(itemClicked.rigidbody.gameObject, 1f));
-			StartCoroutine(GetNewWord(foundOption));
-			// Finding one member of a group removes every other member from the scene.
+			// Finding one member of a group removes every other member from the scene, before
+			// GetNewWord looks for a replacement.
 			if(!foundOption.groupName.Equals(string.Empty)) {
 				RemoveGroup(foundOption.groupName);
 			}
+			StartCoroutine(GetNewWord(foundOption));
 			
 				
 			tutorial.tutorialText.text = string.Empty;

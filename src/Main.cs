@@ -152,6 +152,11 @@ public class Main : MonoBehaviour
 
         LogIn();
 
+        // The map is built before the tutorial starts, with the saved step, which decides the early
+        // tutorial's season popup.
+        tutorial.tutorialStep = PlayerPrefs.GetInt("TutorialStep");
+        StartCoroutine(InitialCalculations());
+
         //if this is their first time playing, play the tutorial
         if (PlayerPrefs.GetInt("PlayedTutorial") == 0)
             StartCoroutine(tutorial.StartTutorial());
@@ -166,8 +171,8 @@ public class Main : MonoBehaviour
             ShowRegistrationPopup();
         }
 
-        dwellTime = PlayerPrefs.GetInt("cumulativeDwellTime", 0);
-        playTime = PlayerPrefs.GetInt("cumulativePlayTime", 0);
+        dwellTime = PlayerPrefs.GetFloat("cumulativeDwellTime", 0);
+        playTime = PlayerPrefs.GetFloat("cumulativePlayTime", 0);
 
     }
 
