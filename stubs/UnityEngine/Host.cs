@@ -65,7 +65,7 @@ namespace UnityEngine
 			Release();
 		}
 
-		// Taps at the screen point of the newest active object of that name; false when there is none.
+		// Taps at the screen point of the named object; false when there is none.
 		public static bool Tap(string name)
 		{
 			GameObject go = Named(name);
@@ -75,10 +75,16 @@ namespace UnityEngine
 			return true;
 		}
 
+		// The newest active object of that name, or whose path ends with it ("Box0/Label").
 		public static GameObject Named(string name)
 		{
-			if (name.Contains("/")) return GameObject.Find(name);
-			return Objects.LastOrDefault(go => go.name == name);
+			return Objects.LastOrDefault(go => ("/" + Path(go)).EndsWith("/" + name));
+		}
+
+		static string Path(GameObject go)
+		{
+			Transform parent = go.transform.parent;
+			return parent == null ? go.name : Path(parent.gameObject) + "/" + go.name;
 		}
 
 		public static Vector3 ScreenPoint(GameObject go)
