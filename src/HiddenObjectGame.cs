@@ -881,8 +881,8 @@ public partial class HiddenObjectGame : MonoBehaviour {
 	void Win() {
 		string playthroughsKey = location+"Playthroughs";
 		int winKey;
-		// The playthrough count is stored per location under keys like "2Playthroughs". Here it
-		// counts wins in this session, starting from zero.
+		// The playthrough count is stored per location under keys like "2Playthroughs", which
+		// SpawnItems reads back, so it counts the wins at this location.
 		playthroughNumber = winKey = playthroughNumber + 1;
 		PlayerPrefs.SetInt(playthroughsKey, winKey);
 		

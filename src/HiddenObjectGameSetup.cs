@@ -54,10 +54,10 @@ public partial class HiddenObjectGame {
 			}
 		}
 		
+		atlasList = new List<UIAtlas>();
 		while(Main.instance.loadingALocation) {
 			yield return null;
 		}
-		atlasList = new List<UIAtlas>();
 		if(itemForScrapbook!=null) {
 			findItemPopup = ShowFindPopup("Find the "+itemForScrapbook.word+" for your notebook", itemForScrapbook.scrapbookGraphicName, -1f);
 		}

@@ -55,16 +55,12 @@ public class JobTests
 		Play.Tap("Refill");
 		Assert.Equal("Energy: 110/110", Play.Text("EnergyLabel"));
 		PlayerPrefs.SetInt("Energy", 10);
-		Play.Restart();
-		Play.Wait(1);
-		Play.DismissHugh();
+		Play.Relaunch();
 		Play.Tap("Garden");
 		Assert.True(Play.Shown("GetEnergyPopup(Clone)"));
 		Play.Tap("GetEnergyPopup(Clone)/Close");
 		PlayerPrefs.SetInt("Energy", 110);
-		Play.Restart();
-		Play.Wait(1);
-		Play.DismissHugh();
+		Play.Relaunch();
 		Play.Tap("Garden");
 		Assert.True(Play.Shown("LoadingScreen(Clone)"));
 		Play.Wait(2);
@@ -160,16 +156,15 @@ public class JobTests
 	[Fact]
 	public void TheNotebookListsVisitedLocationsItemsFoundFirstAndUnlocksOneADay()
 	{
-		Play.StartVeteran("FoundItemhoney", 1);
-		Play.Tap("Kitchen");
+		Play.StartVeteran("FoundItemhoney", 1, "Level", 2);
+		Play.Tap("Garden");
 		Play.Tap("NotebookButton");
 		Assert.False(Play.Shown("Scrapbook(Clone)"));
-		Play.Restart();
-		Play.Wait(1);
-		Play.DismissHugh();
+		Play.Wait(2);
+		Play.Relaunch();
 		Play.Tap("NotebookButton");
 		string[] items = Host.Objects.Where(go => go.name.StartsWith("ScrapbookBar ")).Select(go => go.transform.Find("Name").GetComponent<UILabel>().text).ToArray();
-		Assert.Equal(new[] { "Honey", "Butter", "Chives", "Eggs", "Strawberry Jam" }, items);
+		Assert.Equal(new[] { "Honey", "Broad Beans", "Butter", "Chives", "Courgette", "Eggs", "Mint", "Nettles", "Rhubarb", "Strawberry Jam", "Wild Garlic" }, items);
 		Play.DismissHugh();
 		Play.Tap("ScrapbookBar Butter/Unlock");
 		Assert.Equal(1, PlayerPrefs.GetInt("FoundItembutter"));
@@ -314,9 +309,7 @@ public class JobTests
 		Assert.Equal(opened + 1, C4Registration.opened);
 		Assert.False(Play.Shown("RegisterPopup(Clone)"));
 		PlayerPrefs.SetInt("PlayedTutorial", 1);
-		Play.Restart();
-		Play.Wait(1);
-		Play.DismissHugh();
+		Play.Relaunch();
 		Play.Tap("NotebookButton");
 		Play.DismissHugh();
 		Play.Tap("ScrapbookBar Butter/Unlock");

@@ -14,7 +14,8 @@ static class Play
 	// A new player, or one whose saved prefs are given as key, value pairs.
 	public static void Start(params object[] saved)
 	{
-		prefsFile = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid() + ".prefs");
+		prefsFile = Path.Combine(Path.GetTempPath(), "game-tests.prefs");
+		File.Delete(prefsFile);
 		Host.Reset(prefsFile);
 		for (int i = 0; i < saved.Length; i += 2) Set((string)saved[i], saved[i + 1]);
 		PlayerPrefs.Save();
@@ -36,6 +37,14 @@ static class Play
 		Host.Quit();
 		MainScene.Build(prefsFile);
 		Host.Frame();
+	}
+
+	// Launches again and dismisses Hugh's greeting.
+	public static void Relaunch()
+	{
+		Restart();
+		Wait(1);
+		DismissHugh();
 	}
 
 	public static void Set(string key, object value)

@@ -40,6 +40,17 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void PlayAndDwellTimesAddUpAcrossLaunches()
+	{
+		Play.StartVeteran();
+		Play.Wait(10);
+		Play.Restart();
+		Play.Wait(10);
+		Host.Quit();
+		Assert.InRange(PlayerPrefs.GetFloat("cumulativeDwellTime"), 20f, 22f);
+	}
+
+	[Fact]
 	public void ALocationIsSpentAboveTheQuotaButOfferedForReopeningAtIt()
 	{
 		Play.StartVeteran("Level", 2, "Kitchen Points", 5610);
@@ -193,9 +204,7 @@ public class RuleTests
 		Assert.False(Play.Shown("Rain"));
 		for (int i = 0; i < 20 && !Play.Shown("Rain"); i++)
 		{
-			Play.Restart();
-			Play.Wait(1);
-			Play.DismissHugh();
+			Play.Relaunch();
 			Play.EnterLevel("Garden");
 		}
 		Texture frame = Host.Named("Rain").GetComponent<UITexture>().mainTexture;
