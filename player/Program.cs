@@ -2,7 +2,6 @@
 // commands, one a line, until quit or the end of input (see README.md).
 using System;
 using System.Globalization;
-using System.Linq;
 using UnityEngine;
 
 public static class Program

@@ -98,7 +98,7 @@ public static class NGUIMath
 		foreach (UIWidget w in Widgets(trans))
 		{
 			Vector3 s = w.transform.lossyScale;
-			Bounds b = new Bounds(w.transform.position, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y) * w.lines, 0f));
+			Bounds b = new Bounds(w.transform.position, new Vector3(System.Math.Abs(s.x), System.Math.Abs(s.y) * w.lines, 0f));
 			if (first) bounds = b;
 			else bounds.Encapsulate(b);
 			first = false;

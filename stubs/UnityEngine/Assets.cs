@@ -19,8 +19,6 @@ namespace UnityEngine
 			this.content = content;
 		}
 
-		public string text { get { return content; } }
-
 		public override string ToString()
 		{
 			return content;

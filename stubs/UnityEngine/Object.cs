@@ -93,9 +93,9 @@ namespace UnityEngine
 
 		public Transform transform { get { return ownTransform; } }
 		public GameObject gameObject { get { return this; } }
-		public bool activeSelf { get { return active; } }
+		internal bool activeSelf { get { return active; } }
 
-		public bool activeInHierarchy
+		internal bool activeInHierarchy
 		{
 			get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
@@ -125,7 +125,7 @@ namespace UnityEngine
 			return GetComponent(typeof(T)) as T;
 		}
 
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in components)
 			{
@@ -139,7 +139,7 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		public Component AddComponent(Type type)
+		internal Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Engine.Attach(this, c);
@@ -193,11 +193,6 @@ namespace UnityEngine
 			return owner.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
-		}
-
 		public Collider collider { get { return owner.collider; } }
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
 		public AudioSource audio { get { return owner.GetComponent<AudioSource>(); } }
@@ -205,11 +200,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName)
 		{
 			owner.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			owner.SendMessage(methodName, value);
 		}
 	}
 
@@ -273,7 +263,7 @@ namespace UnityEngine
 			return b == 0f ? 0f : a / b;
 		}
 
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
 		}
@@ -301,7 +291,7 @@ namespace UnityEngine
 			set { localEulerAngles = parentTransform == null ? value : value - parentTransform.eulerAngles; }
 		}
 
-		public Quaternion rotation
+		internal Quaternion rotation
 		{
 			get { return Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z); }
 			set { eulerAngles = value.eulerAngles; }
@@ -311,8 +301,6 @@ namespace UnityEngine
 		{
 			localEulerAngles += eulers;
 		}
-
-		public int childCount { get { return children.Count; } }
 
 		// Finds a child, active or not, by name or by a path such as "Child/Grandchild".
 		public Transform Find(string path)
