@@ -81,7 +81,10 @@ public class Tutorial : MonoBehaviour {
 			PlayerPrefs.SetInt ("PlayedScrapbookDialogue", 1);
 		} else if (tutorialStep == 7 && (m == TutorialMessage.closedScrapbook || m == default (TutorialMessage))) {
 			KillArrow ();
-			Destroy (gameInstance.gameObject);
+			// After a restart at this step there is no level to replace.
+			if (gameInstance != null) {
+				Destroy (gameInstance.gameObject);
+			}
 			StartCoroutine (mainScript.SpawnGame (0, 0, false));
 			Invoke ("ShowGreenArrowOnHintBar", 0.5f);
 		} else if ((tutorialStep == 8 || tutorialStep == 7) && (m == TutorialMessage.startedGame || m == default (TutorialMessage))) {

@@ -128,16 +128,17 @@ public class JobTests
 		Play.Wait(3.5f);
 		Play.DismissHugh();
 		Assert.Equal(7, PlayerPrefs.GetInt("TutorialStep"));
+		Play.Restart();
+		Play.Wait(1);
+		Assert.Equal(7, Camera.main.GetComponent<Tutorial>().tutorialStep);
+		Play.Tap("RegisterPopup(Clone)/Close");
 		Play.Tap("NotebookButton");
 		Play.DismissHugh();
 		Play.Tap("Back");
 		Play.Wait(1);
 		Play.DismissHugh();
 		Assert.Equal(10, PlayerPrefs.GetInt("TutorialStep"));
-		Play.Restart();
-		Play.Wait(1);
-		Assert.Equal(10, Camera.main.GetComponent<Tutorial>().tutorialStep);
-		Play.Tap("RegisterPopup(Clone)/Close");
+		Play.PlayLevel(null);
 		for (int level = 0; level < 12 && PlayerPrefs.GetInt("PlayedTutorial") == 0; level++)
 		{
 			if (PlayerPrefs.GetInt("Energy") < 20)
@@ -310,6 +311,9 @@ public class JobTests
 		Assert.False(Play.Shown("RegisterPopup(Clone)"));
 		PlayerPrefs.SetInt("PlayedTutorial", 1);
 		Play.Relaunch();
+		Play.Tap("Share");
+		Assert.Equal("I am playing Meadow Kitchen: Get Foraging!", Play.Text("FacebookSharePopup(Clone)/Title"));
+		Play.Tap("FacebookSharePopup(Clone)/No");
 		Play.Tap("NotebookButton");
 		Play.DismissHugh();
 		Play.Tap("ScrapbookBar Butter/Unlock");

@@ -106,10 +106,10 @@ static class Play
 		Wait(0.5f);
 	}
 
-	// From the map: enters the location and gets the level going.
+	// From the map: enters the location (or none, when the level is already there) and gets the level going.
 	public static void EnterLevel(string location)
 	{
-		Tap(location);
+		if (location != null) Tap(location);
 		Wait(3);
 		DismissHugh();
 		for (int i = 0; i < 4 && (Shown("FindItemPopup(Clone)") || Shown("StartButton")); i++)
@@ -151,6 +151,12 @@ static class Play
 	{
 		EnterLevel(location);
 		FindFive(pause);
+		LeaveLevel();
+	}
+
+	// From the score screen, through a recipe popup if one shows, back to the map.
+	public static void LeaveLevel()
+	{
 		Tap("Continue");
 		if (Shown("RecipeUnlockPopup(Clone)")) Host.Tap(512, 384);
 		Wait(1);
