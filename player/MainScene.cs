@@ -23,8 +23,8 @@ public static class MainScene
 		tapCatcher.size = new Vector3(2.7f, 2f, 0.1f);
 		tapCatcher.enabled = false;
 		Hugh hugh = hughObject.AddComponent<Hugh>();
-		hugh.figure = Child(hughObject, "Figure", new Vector3(1f, -0.6f, 0f)).transform;
-		hugh.speechLabel = Child(hugh.figure.gameObject, "Speech", Vector3.zero).AddComponent<UILabel>();
+		hugh.figure = Child(hughObject, "Figure", Vector3.zero).transform;
+		hugh.speechLabel = Child(hugh.figure.gameObject, "Speech", new Vector3(0f, -0.6f, 0f)).AddComponent<UILabel>();
 
 		UILabel tutorialText = Child(cameraObject, "TutorialText", new Vector3(0f, -0.6f, -15f)).AddComponent<UILabel>();
 		GameObject uiCamera = new GameObject("UI Camera");

@@ -24,7 +24,7 @@ namespace UnityEngine
 			Screen.orientation = ScreenOrientation.LandscapeLeft;
 			Resources.cache.Clear();
 			PlayerPrefs.Load(prefsFile);
-			ELANManager.CancelAllNotifications();
+			ELANManager.scheduled.Clear();
 			Billing.paid = false;
 			paused = false;
 		}
