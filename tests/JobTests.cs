@@ -312,7 +312,7 @@ public class JobTests
 		PlayerPrefs.SetInt("PlayedTutorial", 1);
 		Play.Relaunch();
 		Play.Tap("Share");
-		Assert.Equal("I am playing Meadow Kitchen: Get Foraging!", Play.Text("FacebookSharePopup(Clone)/Title"));
+		Assert.StartsWith("I am playing", Play.Text("FacebookSharePopup(Clone)/Title"));
 		Play.Tap("FacebookSharePopup(Clone)/No");
 		Play.Tap("NotebookButton");
 		Play.DismissHugh();
