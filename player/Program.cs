@@ -48,10 +48,13 @@ public static class Program
 					for (int i = 1; i <= 10; i++) Host.Move(N(word[1]) + (N(word[3]) - N(word[1])) * i / 10f, N(word[2]) + (N(word[4]) - N(word[2])) * i / 10f);
 					Host.Release();
 					break;
+				case "turn" when word.Length == 2 && Array.IndexOf(Enum.GetNames(typeof(DeviceOrientation)), word[1]) > 0:
+					Host.deviceOrientation = (DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), word[1]);
+					break;
 				case "look": Look(); break;
 				case "pause": Host.Pause(); break;
 				case "resume": Host.Resume(); break;
-				default: Console.WriteLine("commands: wait S, tap NAME, tap X Y, hold X Y S, drag X1 Y1 X2 Y2, look, pause, resume, quit"); break;
+				default: Console.WriteLine("commands: wait S, tap NAME, tap X Y, hold X Y S, drag X1 Y1 X2 Y2, turn ORIENTATION, look, pause, resume, quit"); break;
 			}
 		}
 		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
@@ -60,9 +63,11 @@ public static class Program
 		}
 	}
 
-	// Each active object that shows a label's text or a slider's value, and each tappable object.
+	// The screen's orientation, then each active object that shows a label's text or a slider's value, and each
+	// tappable object.
 	static void Look()
 	{
+		Console.WriteLine("Screen: " + Screen.orientation);
 		foreach (GameObject go in Host.Objects)
 		{
 			string name = go.transform.parent != null && go.name == "Label" ? go.transform.parent.name + "/" + go.name : go.name;
