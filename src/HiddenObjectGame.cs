@@ -712,12 +712,12 @@ public partial class HiddenObjectGame : MonoBehaviour {
 			// the list. Scene object names must therefore read as player-facing words.
 			textClone.GetComponent<UILabel>().text = itemClicked.name;
 			
-	    	iTween.ScaleFrom(textClone, iTween.Hash("size", Vector3.one*0.01f, "time",0.5f,"easetype", iTween.EaseType.easeOutSine));
+	    	iTween.ScaleFrom(textClone, iTween.Hash("scale", Vector3.one*0.01f, "time",0.5f,"easetype", iTween.EaseType.easeOutSine));
 	    	
 	    	// The label drifts up one unit over 2s and shrinks from 1.5s, so it has gone by the
 	    	// end of the move.
 	    	iTween.MoveTo(textClone, iTween.Hash("position", textClone.transform.position+Vector3.up, "time",2f,"easetype", iTween.EaseType.easeOutSine));
-			iTween.ScaleTo(textClone, iTween.Hash("size", Vector3.one*0.01f, "delay", 1.5f, "time",0.5f,"easetype", iTween.EaseType.easeInSine));
+			iTween.ScaleTo(textClone, iTween.Hash("scale", Vector3.one*0.01f, "delay", 1.5f, "time",0.5f,"easetype", iTween.EaseType.easeInSine));
 		}
 	}
 	
@@ -785,9 +785,9 @@ public partial class HiddenObjectGame : MonoBehaviour {
 			++itemsFound;
 			score+=1000;
 			SetScoreLabel(score);
-			// The bonus is for time left unused, assuming a 10s round. Finding an item with 7.5s
-			// left adds floor(2.5 * 100) = 250.
-			timeBonus+=Mathf.FloorToInt((10-timer)*100);
+			// The bonus is for time left unused. Finding an item with 7.5s left adds
+			// floor(7.5 * 100) = 750.
+			timeBonus+=Mathf.FloorToInt(timer*100);
 			// Each find refills the full timer, so the countdown is per item, not per level.
 			timer=initialTime;
 			iTween.ScaleTo(itemClicked.rigidbody.gameObject, iTween.Hash("scale", itemClicked.rigidbody.transform.localScale*1.5F, "time", 0.5f, "easetype", iTween.EaseType.easeInOutSine));
@@ -855,6 +855,8 @@ public partial class HiddenObjectGame : MonoBehaviour {
 			slowDownTablet.transform.parent = transform;
 			// The local z of -512.5 keeps the tablet in front of the scene.
 			slowDownTablet.transform.localPosition = new Vector3(0, 0, -512.5f);
+			// The tablet goes when the freeze ends.
+			StartCoroutine(WaitAndKill(slowDownTablet, rapidClickFreezeTimer));
 			Analytics.Event("Rapid Click Popup", new string[]{"location", location.ToString(), "season", currentSeason.ToString() });
 		}
 	}

@@ -77,6 +77,8 @@ public class JobTests
 		Assert.Equal(new[] { "Teapot", "Eggs", "Chives", "Rolling Pin", "Spoon", "Honey" }, Play.Listed());
 		Play.Tap("Jug");
 		Assert.Equal("Jug", Play.Text("FloatingLabelRed(Clone)"));
+		Play.Wait(1.5f);
+		Assert.Equal(0.01f, Host.Named("FloatingLabelRed(Clone)").transform.localScale.x);
 		Assert.Equal("0", Play.Text("Score"));
 		Play.Tap("Teapot");
 		Assert.Equal("1000", Play.Text("Score"));
@@ -90,7 +92,8 @@ public class JobTests
 		Play.Tap("FacebookSharePopup(Clone)/Yes");
 		Play.Wait(2.5f);
 		int xp = int.Parse(Play.Text("XP").Replace("XP: +", ""));
-		Assert.True(xp > 500);
+		// Each quick find adds nearly the whole 1000 of its time bonus.
+		Assert.True(xp > 1000);
 		Play.Tap("Continue");
 		Play.Wait(1);
 		Assert.False(Play.Shown("HiddenObjectGame(Clone)"));
@@ -147,7 +150,7 @@ public class JobTests
 				Play.DismissHugh();
 				Play.Tap("Refill");
 			}
-			Play.PlayLevel("Kitchen", 9);
+			Play.PlayLevel("Kitchen");
 			if (Play.Shown("SeasonPopup(Clone)")) Play.Tap("SeasonPopup(Clone)");
 		}
 		Assert.Equal(1, PlayerPrefs.GetInt("PlayedTutorial"));

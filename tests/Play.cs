@@ -131,26 +131,25 @@ static class Play
 		return label != null && Shown(label.GetComponent<UILabel>().text) ? label.GetComponent<UILabel>().text : null;
 	}
 
-	// Taps the words of the text boxes in turn, each after a pause, until the score screen is up.
-	public static void FindFive(float pause = 0f)
+	// Taps the words of the text boxes in turn until the score screen is up.
+	public static void FindFive()
 	{
 		for (int i = 0; i < 30 && !Shown("Continue"); i++)
 		{
 			DismissHugh();
 			string word = Word(i % 6);
 			if (word == null || Shown("ScoreScreen(Clone)") || Shown("ScoreScreenWithoutBox(Clone)")) continue;
-			Wait(pause);
 			Tap(word);
 		}
 		for (int i = 0; i < 10 && !Shown("Continue"); i++) Wait(0.5f);
 		DismissHugh();
 	}
 
-	// Plays a whole level, a pause before each find, and comes back to the map.
-	public static void PlayLevel(string location, float pause = 0f)
+	// Plays a whole level and comes back to the map.
+	public static void PlayLevel(string location)
 	{
 		EnterLevel(location);
-		FindFive(pause);
+		FindFive();
 		LeaveLevel();
 	}
 

@@ -122,6 +122,7 @@ public class RuleTests
 		Play.Tap("Teapot");
 		Assert.Equal("0", Play.Text("Score"));
 		Play.Wait(3.5f);
+		Assert.False(Play.Shown("SlowDownTablet(Clone)"));
 		Play.Tap("Teapot");
 		Assert.Equal("1000", Play.Text("Score"));
 	}
