@@ -123,11 +123,20 @@ public class StoreButton : PopupButton {
 	}
 }
 
-// The cash menu's entry for reopening a spent location: shows its UnlockLocationPopup while some location is spent.
+// The cash menu's entry for reopening a spent location: while some location is spent, buys product through the
+// billing service, and only a paid answer shows its UnlockLocationPopup.
 public class ReopenLocationButton : PopupButton {
+	
+	public string product;
 	
 	void OnClick () {
 		if (Pressed () && popup != null && !Main.instance.AlreadyPurchased (ProductType.LOCATION_UNLOCK)) {
+			Billing.Purchase (product, Purchased);
+		}
+	}
+	
+	void Purchased (bool paid) {
+		if (paid) {
 			popup.SetActive (true);
 		}
 	}

@@ -271,6 +271,9 @@ public class JobTests
 		Play.Tap("CashButton");
 		Play.DismissHugh();
 		Play.Tap("Reopen");
+		Assert.False(Play.Shown("Centre"));
+		Billing.SetPaid(true);
+		Play.Tap("Reopen");
 		Assert.Equal("Kitchen", Play.Text("Centre/Label"));
 		Assert.False(Play.Shown("Left") || Play.Shown("Right"));
 		Play.Tap("Centre");

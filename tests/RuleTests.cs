@@ -54,6 +54,7 @@ public class RuleTests
 	public void ALocationIsSpentAboveTheQuotaButOfferedForReopeningAtIt()
 	{
 		Play.StartVeteran("Level", 2, "Kitchen Points", 5610);
+		Billing.SetPaid(true);
 		Assert.False(Play.Shown("KitchenLock"));
 		Assert.True(Host.Named("Kitchen").collider.enabled);
 		Assert.Equal("1.00", Play.Text("KitchenProgress"));
@@ -67,6 +68,7 @@ public class RuleTests
 		PlayerPrefs.SetInt("Orchard Points", 100);
 		Play.Restart();
 		Play.Wait(1);
+		Billing.SetPaid(true);
 		Assert.True(Play.Shown("KitchenLock") && Play.Shown("GardenLock"));
 		Assert.False(Host.Named("Kitchen").collider.enabled);
 		Assert.True(Host.Named("Orchard").collider.enabled);
