@@ -380,10 +380,11 @@ public class Main : MonoBehaviour
     {
         if (!PlayerPrefs.GetString("LastEnergyIncreaseTime").Equals(string.Empty))
         {
-            if (PlayerPrefs.GetInt("EnteredLocation") == 1)
+            if (PlayerPrefs.GetInt("EnteredLocation") == 1 && onMapScreen)
             {
                 // EnteredLocation is still set when a location was entered and FinishGame never
                 // ran, so the 20 energy spent on entry is given back once and the flag is cleared.
+                // While the level is still open (a pause during play) nothing is given back.
                 SetEnergy(PlayerPrefs.GetInt("Energy") + 20);
                 PlayerPrefs.SetInt("EnteredLocation", 0);
             }
@@ -910,7 +911,7 @@ public class Main : MonoBehaviour
             Music.instance.Stop();
             iTween.Stab(gameObject, footsteps, 0);
             // Cleared by FinishGame. If that never runs, CalculateStartingEnergy refunds the 20 on
-            // the next start or pause.
+            // the next start, or on a pause once the map is back.
             PlayerPrefs.SetInt("EnteredLocation", 1);
 
         }

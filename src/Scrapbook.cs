@@ -743,7 +743,7 @@ public class ScrapbookButton : MonoBehaviour
 			gameScript = sceneScript.GetComponent<HiddenObjectGame>();
 		}
 		//Zero out our score while the notebook is open
-		if(gameScript != null)
+		if(gameScript != null && !gameScript.spawnedMagnifier)
 		{
 			gameScript.scoreLabel.text = string.Empty;
 			Analytics.Event("Notebook Opened", "location", gameScript.location.ToString(), "season", gameScript.currentSeason.ToString());
@@ -761,10 +761,10 @@ public class ScrapbookButton : MonoBehaviour
 			//in the world and I feel terrible
 			//We need one frame to make sure the scrapbook stuff loads
 			if (openRecipeBook) Invoke ("SwitchToRecipes", 0.05f);
-	  }
 
 		//for persistence between notebook scene loads :/ not super persistent - gets screwed up with big bang stuff
 		PlayerPrefs.SetInt("InNotebook", 1);
+	  }
 	}
 	
 	void SwitchToRecipes()

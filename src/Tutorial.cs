@@ -117,7 +117,7 @@ public class Tutorial : MonoBehaviour {
 			// Set to 15 directly, without SetTutorialStep, so the stored step stays 13 and only
 			// "PlayedTutorial" records the finish.
 			tutorialStep = 15;
-		} else if (PlayerPrefs.GetInt ("PlayedEnergyTutorial") == 0 && m == TutorialMessage.usedEnergy || m == TutorialMessage.freeEnergy || m == TutorialMessage.clickedLockedLocation) {
+		} else if (PlayerPrefs.GetInt ("PlayedEnergyTutorial") == 0 && (m == TutorialMessage.usedEnergy || m == TutorialMessage.freeEnergy || m == TutorialMessage.clickedLockedLocation)) {
 			hugh.SpeakDialogue ("audio_055", HughExpression.happy);
 			PlayerPrefs.SetInt ("PlayedEnergyTutorial", 1);
 		} else if (PlayerPrefs.GetInt ("PlayedCashTutorial") == 0 && m == TutorialMessage.openedCashMenu) {
@@ -134,12 +134,14 @@ public class Tutorial : MonoBehaviour {
 	
 	/// <summary>
 	/// Kills any existing arrow first, so only one arrow exists at a time. With kill set, it stays
-	/// until Hugh stops blocking input, then three seconds more; duration is not read.
+	/// until Hugh stops blocking input, then three seconds more, unless a newer arrow has replaced
+	/// it; duration is not read.
 	/// </summary>
 	IEnumerator ShowGreenArrow (Vector3 position, float delay, bool pointingUp, float duration, bool kill) {
 		yield return new WaitForSeconds (delay);
 		KillArrow ();
 		arrowInstance = Instantiate (greenArrow, new Vector3 (position.x, position.y, greenArrow.transform.position.z), Quaternion.identity) as GameObject;
+		GameObject arrow = arrowInstance;
 		// Parented to the camera so the arrow follows the view.
 		arrowInstance.transform.parent = Camera.main.transform;
 		if (pointingUp) {
@@ -156,7 +158,9 @@ public class Tutorial : MonoBehaviour {
 			}
 			yield return new WaitForSeconds (3f);
 			Debug.Log ("kill arrow after three seconds");
-			KillArrow ();
+			if (arrowInstance == arrow) {
+				KillArrow ();
+			}
 		}
 	}
 	

@@ -2,8 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Offers reopening every location whose saved points meet the forage quota. Uses three button
-/// slots: one location uses the centre slot; two use the outer slots, each moved 30 units inward.
+/// Offers reopening every location whose saved points meet the forage quota, the first three when
+/// all four do. Uses three button slots: one location uses the centre slot; two use the outer
+/// slots, each moved 30 units inward.
 /// </summary>
 public class UnlockLocationPopup : MonoBehaviour {
 
@@ -45,7 +46,7 @@ public class UnlockLocationPopup : MonoBehaviour {
 			
 			buttons[2].transform.localPosition -= Vector3.right * 30f;
 			buttons[2].SetLocation (locations[1]);
-		} else if (locations.Count == 3) {
+		} else if (locations.Count >= 3) {
 			buttons[0].SetLocation (locations[0]);
 			buttons[1].SetLocation (locations[1]);
 			buttons[2].SetLocation (locations[2]);

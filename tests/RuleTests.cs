@@ -26,14 +26,18 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void AnEntryLeftUnfinishedIsRefundedOnPauseOnlyOnce()
+	public void AnEntryLeftUnfinishedIsRefundedOnlyOnceAndNotOnAPauseDuringPlay()
 	{
 		Play.StartVeteran("Energy", 60);
 		Play.Tap("Kitchen");
 		Play.Wait(3);
 		Host.Pause();
-		Assert.Equal(60, PlayerPrefs.GetInt("Energy"));
-		Assert.Equal(0, PlayerPrefs.GetInt("EnteredLocation"));
+		Assert.Equal(40, PlayerPrefs.GetInt("Energy"));
+		Assert.Equal(1, PlayerPrefs.GetInt("EnteredLocation"));
+		Host.Resume();
+		Play.Restart();
+		Assert.Equal("Energy: 60/110", Play.Text("EnergyLabel"));
+		Host.Pause();
 		Host.Resume();
 		Play.Restart();
 		Assert.Equal("Energy: 60/110", Play.Text("EnergyLabel"));
@@ -78,6 +82,15 @@ public class RuleTests
 		Play.Tap("Reopen");
 		Assert.Equal(new[] { "Kitchen", "Garden" }, new[] { Play.Text("Left/Label"), Play.Text("Right/Label") });
 		Assert.False(Play.Shown("Centre"));
+		PlayerPrefs.SetInt("Level", 4);
+		PlayerPrefs.SetInt("Hedgerow Points", 5611);
+		PlayerPrefs.SetInt("Orchard Points", 3740);
+		Play.Relaunch();
+		Billing.SetPaid(true);
+		Assert.Equal(3740f, Main.instance.forageQuota);
+		Play.Tap("CashButton");
+		Play.Tap("Reopen");
+		Assert.Equal(new[] { "Kitchen", "Garden", "Hedgerow" }, new[] { Play.Text("Left/Label"), Play.Text("Centre/Label"), Play.Text("Right/Label") });
 	}
 
 	[Fact]
