@@ -548,10 +548,8 @@ public partial class HiddenObjectGame : MonoBehaviour {
 		}
 		
 		if(!hugh.blockingInput && hughHasAppeared) {
-			bool mouseDown = false;
-			Vector3 inputPosition = Vector3.zero;
-			inputPosition=Input.mousePosition;
-			mouseDown = Input.GetMouseButtonDown(0);
+			Vector3 inputPosition=Input.mousePosition;
+			bool mouseDown = Input.GetMouseButtonDown(0);
 			
 			if(tutorial.tutorialActive) {
 				if(tutorial.tutorialStep ==2 || tutorial.tutorialStep ==3) {
@@ -619,10 +617,9 @@ public partial class HiddenObjectGame : MonoBehaviour {
 				}
 				else if(startedGame) {
 					Ray ray = Camera.main.ScreenPointToRay(inputPosition);
-					RaycastHit[] hits;
 					// The sphere cast with radius 0.075 tolerates slightly missed taps. Every hit
 					// is tested, so one tap can pass through several overlapping objects.
-					hits = Physics.SphereCastAll(ray, 0.075f, 10000f);
+					RaycastHit[] hits = Physics.SphereCastAll(ray, 0.075f, 10000f);
 					Transform itemClicked = null;
 					foreach(RaycastHit currentHit in hits) {
 						if(currentHit.transform.gameObject == hintBar.gameObject) {
@@ -882,11 +879,10 @@ public partial class HiddenObjectGame : MonoBehaviour {
 	
 	void Win() {
 		string playthroughsKey = location+"Playthroughs";
-		int winKey;
 		// The playthrough count is stored per location under keys like "2Playthroughs", which
 		// SpawnItems reads back, so it counts the wins at this location.
-		playthroughNumber = winKey = playthroughNumber + 1;
-		PlayerPrefs.SetInt(playthroughsKey, winKey);
+		playthroughNumber++;
+		PlayerPrefs.SetInt(playthroughsKey, playthroughNumber);
 		
 		startedGame = false;
 		finishedGame = true;
@@ -995,9 +991,9 @@ public partial class HiddenObjectGame : MonoBehaviour {
 		if(tutorial.tutorialStep>7) {
 			// 600 minus 10 points per whole second played, clamped to 0..600. For example, 25s
 			// gives 350, and 60s or more gives 0.
-			int overallTimeBonus = UnityEngine.Mathf.Clamp(600-10*UnityEngine.Mathf.FloorToInt(overallTimer), 0, 600);
+			int overallTimeBonus = Mathf.Clamp(600-10*Mathf.FloorToInt(overallTimer), 0, 600);
 			// 600 minus 200 per hint used, so three or more hints give 0.
-			int hintBonus = UnityEngine.Mathf.Clamp(600-200*hintsUsed, 0, 600);
+			int hintBonus = Mathf.Clamp(600-200*hintsUsed, 0, 600);
 			
 			scoreBonus = timeBonus+overallTimeBonus+hintBonus;
 			
@@ -1078,15 +1074,13 @@ public partial class HiddenObjectGame : MonoBehaviour {
 		// The circle centres on the item's collider bounds. If there are none, it uses the first
 		// child with a collider, and failing that the item's own position.
 		if(hintItem.collider != null) {
-			Bounds displayBounds = hintItem.collider.bounds;
-			circlePoint = displayBounds.center;
+			circlePoint = hintItem.collider.bounds.center;
 		}
 		else {
 			circlePoint = hintItem.position;
 			foreach(Transform child in hintItem) {
 				if(child.collider != null) {
-					Bounds displayBounds = child.collider.bounds;
-					circlePoint = displayBounds.center;
+					circlePoint = child.collider.bounds.center;
 					break;
 				}
 			}

@@ -253,10 +253,10 @@ public class Main : MonoBehaviour
         {
             // Stored points are cleared before the season changes, so the InitialiseLocations call
             // further down rebuilds every location from zero.
-            PlayerPrefs.SetInt("Kitchen Points", Mathf.FloorToInt(0));
-            PlayerPrefs.SetInt("Garden Points", Mathf.FloorToInt(0));
-            PlayerPrefs.SetInt("Hedgerow Points", Mathf.FloorToInt(0));
-            PlayerPrefs.SetInt("Orchard Points", Mathf.FloorToInt(0));
+            PlayerPrefs.SetInt("Kitchen Points", 0);
+            PlayerPrefs.SetInt("Garden Points", 0);
+            PlayerPrefs.SetInt("Hedgerow Points", 0);
+            PlayerPrefs.SetInt("Orchard Points", 0);
             tutorial.RecieveMessage(TutorialMessage.changedSeason);
 
             //cycle to next season
@@ -402,7 +402,7 @@ public class Main : MonoBehaviour
             // The clamp floors the elapsed time at zero, so a device clock set backwards adds
             // nothing instead of draining energy.
             int energyToGain = Mathf.FloorToInt(
-                            (float)Mathf.Clamp((int)timeSinceEnergyGain.TotalSeconds, 0, int.MaxValue - 1)
+                            Mathf.Clamp((int)timeSinceEnergyGain.TotalSeconds, 0, int.MaxValue - 1)
                         );
 
             // One energy point per 180 seconds away, doubled when the energy booster is owned;

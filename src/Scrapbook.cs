@@ -304,7 +304,7 @@ public class Scrapbook : MonoBehaviour
             {
                 Debug.Log ("spawn number " + i);
                 //Spawn a recipe bar
-				GameObject ob = (Instantiate(indexBarPrefab.gameObject)) as GameObject;
+				GameObject ob = Instantiate(indexBarPrefab.gameObject) as GameObject;
 				if (ob != null)
 				{
 					//just need to check if we have it
@@ -356,7 +356,7 @@ public class Scrapbook : MonoBehaviour
 			for(int i = 0; i < scrapbookRecipes.Count; i++)
             {
 				//Spawn a recipe bar
-				GameObject ob = (Instantiate(Resources.Load("Recipes/" + scrapbookRecipes[i]))) as GameObject;
+				GameObject ob = Instantiate(Resources.Load("Recipes/" + scrapbookRecipes[i])) as GameObject;
 				if (ob != null)
 				{
 
@@ -381,8 +381,8 @@ public class Scrapbook : MonoBehaviour
 							// line to the matching recipe page. It has to be set here, once the
 							// page has its final position, which is why the index lines are
 							// spawned first.
-							indexBars[k].GetComponent<RecipeIndexBar>().scrollDistance = Vector3.Distance(indexBars[k].transform.position,
-							                                                                              theBar.transform.position);
+							indexBars[k].scrollDistance = Vector3.Distance(indexBars[k].transform.position,
+							                                               theBar.transform.position);
 							break;
 						}
 					}
@@ -427,7 +427,6 @@ public class Scrapbook : MonoBehaviour
         // called straight after the found flag, so a restart cannot give a second free reveal.
         if(nextUnlock < DateTime.Now)
         {
-            string name = bar.itemID;
     		// Already-found items return quietly, so the timer is not reset and no share prompt
     		// appears.
     		if (!IsUnlocked(item.id))
@@ -861,7 +860,7 @@ public class TermsAndConditions : MonoBehaviour
 		}
 		bool pressed = false;
 		float distance = 0.0f;
-		pressed = (Input.GetMouseButton(0));
+		pressed = Input.GetMouseButton(0);
 		if(pressed)
 		{
 			distance = formerMousePosition.y - Camera.main.ScreenToWorldPoint(Input.mousePosition).y;

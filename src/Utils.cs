@@ -35,13 +35,10 @@ public class Utils : MonoBehaviour {
 		// Flips Y, since the rect measures from the top and GetPixels counts from the bottom.
 		originalY = tex.height - (originalY + originalHeight);
 		
-		int newX = 0;
-		int newY = 0;
-	
 		int newLength = Mathf.Max (originalWidth, originalHeight);
 		// A 40x20 sprite gives a 40x40 texture with the sprite at y 10.
-		newX = (newLength - originalWidth) / 2;
-		newY = (newLength - originalHeight) / 2;
+		int newX = (newLength - originalWidth) / 2;
+		int newY = (newLength - originalHeight) / 2;
 
 	    Texture2D texNew = new Texture2D (newLength, newLength, TextureFormat.RGBA32, false);
 		// Default colors are transparent black and fill the padding.
