@@ -207,16 +207,16 @@ public partial class HiddenObjectGame : MonoBehaviour {
 	/// </summary>
 	void SetTitle(int loc) {
 		string title = string.Empty;
-		if(loc==0) {
+		if(loc==(int)LocationID.kitchen) {
 			title="Willow Farm Kitchen";
 		}
-		else if(loc==1) {
+		else if(loc==(int)LocationID.garden) {
 			title="Willow Farm Garden";
 		}
-		else if(loc==3) {
+		else if(loc==(int)LocationID.hedgerow) {
 			title="Hedgerow";
 		}
-		else if(loc==2) {
+		else if(loc==(int)LocationID.orchard) {
 			title="Orchard";
 		}
 		locationTitleLabel.text = title;
@@ -249,20 +249,20 @@ public partial class HiddenObjectGame : MonoBehaviour {
 	public bool PopulateItems(Season season, int locationNumber, int level) {
 		location=locationNumber;
 		SetTitle(location);
-		if(locationNumber==0) {
+		if(locationNumber==(int)LocationID.kitchen) {
 			locationName="Kitchen";
 			SetAmbience(Resources.Load("Ambience/Original River Cottage Ambient 2 (kitchen)") as AudioClip);
 			shadowLayer.mainTexture = Resources.Load("Backgrounds/"+locationName+"ShadowLayer") as Texture2D;
 		}
-		else if(locationNumber==1) {
+		else if(locationNumber==(int)LocationID.garden) {
 			locationName="Garden";
 			SetRandomAmbience();
 		}
-		else if(locationNumber==3) {
+		else if(locationNumber==(int)LocationID.hedgerow) {
 			locationName="Hedgerow";
 			SetRandomAmbience();
 		}
-		else if(locationNumber==2) {
+		else if(locationNumber==(int)LocationID.orchard) {
 			locationName="Orchard";
 			SetRandomAmbience();
 		}
@@ -278,7 +278,7 @@ public partial class HiddenObjectGame : MonoBehaviour {
 			
 			// Outdoor spring levels rain 40% of the time, with frames alternating every 0.2s.
 			// Otherwise the rain layer and its frames are unloaded and destroyed.
-			if(locationNumber!=0 && UnityEngine.Random.Range(0, 100)<40) {
+			if(locationNumber!=(int)LocationID.kitchen && UnityEngine.Random.Range(0, 100)<40) {
 				InvokeRepeating("Rain", 0.2f, 0.2f);
 			}
 			else {
@@ -409,8 +409,8 @@ public partial class HiddenObjectGame : MonoBehaviour {
 	}
 	
 	bool CheckLocation(int locationNumber, string lineLocation) {
-		if(locationNumber==0 && lineLocation.Equals("Kitchen") || (locationNumber==1 && lineLocation.Equals("Garden")) ||
-			(locationNumber==3 && lineLocation.Equals("Hedgerow")) || locationNumber==2 && lineLocation.Equals("Orchard")) {
+		if(locationNumber==(int)LocationID.kitchen && lineLocation.Equals("Kitchen") || (locationNumber==(int)LocationID.garden && lineLocation.Equals("Garden")) ||
+			(locationNumber==(int)LocationID.hedgerow && lineLocation.Equals("Hedgerow")) || locationNumber==(int)LocationID.orchard && lineLocation.Equals("Orchard")) {
 			return true;
 		}
 		return false;

@@ -97,7 +97,7 @@ public class Main : MonoBehaviour
                 // The stored value is the tick count of the last scrapbook unlock; the reminder is
                 // due one day later.
                 DateTime lastUnlockTime = new DateTime(long.Parse(lastUnlockTimeString));
-                lastUnlockTime = lastUnlockTime.AddDays(1);
+                lastUnlockTime = lastUnlockTime.AddDays(Scrapbook.DAYS_BETWEEN_UNLOCKS);
                 TimeSpan timeToWait = new TimeSpan(lastUnlockTime.Ticks - DateTime.Now.Ticks);
                 int secondsToWait = (int)timeToWait.TotalSeconds;
                 // If the day has already passed, the reminder fires at once. Example: an unlock 8
@@ -205,7 +205,7 @@ public class Main : MonoBehaviour
 
         if (tutorial.tutorialStep == (int)TutorialMessage.blowingSeed)
         {
-            map.locationButtons[1].gameObject.SetActiveRecursively(true);
+            map.locationButtons[(int)LocationID.garden].gameObject.SetActiveRecursively(true);
         }
 
         onMapScreen = true;
@@ -439,13 +439,13 @@ public class Main : MonoBehaviour
         // Rebuilt on each call, so in-memory foragePoints always reload from the stored points.
         locations = new Location[4];
         float quota = CalculateForageQuota();
-        locations[(int)LocationID.kitchen] = new Location("Kitchen", locationUnlockLevels[0], quota, PlayerPrefs.GetInt("Kitchen Points"));
-        locations[(int)LocationID.garden] = new Location("Garden", locationUnlockLevels[1], quota, PlayerPrefs.GetInt("Garden Points"));
+        locations[(int)LocationID.kitchen] = new Location("Kitchen", locationUnlockLevels[(int)LocationID.kitchen], quota, PlayerPrefs.GetInt("Kitchen Points"));
+        locations[(int)LocationID.garden] = new Location("Garden", locationUnlockLevels[(int)LocationID.garden], quota, PlayerPrefs.GetInt("Garden Points"));
         // locationUnlockLevels, map.locks and lockOffProgressBars put the orchard at index 2 and
         // the hedgerow at index 3. The points keys go by name, so they must stay paired with the
         // right index.
-        locations[(int)LocationID.hedgerow] = new Location("Hedgerow", locationUnlockLevels[3], quota, PlayerPrefs.GetInt("Hedgerow Points"));
-        locations[(int)LocationID.orchard] = new Location("Orchard", locationUnlockLevels[2], quota, PlayerPrefs.GetInt("Orchard Points"));
+        locations[(int)LocationID.hedgerow] = new Location("Hedgerow", locationUnlockLevels[(int)LocationID.hedgerow], quota, PlayerPrefs.GetInt("Hedgerow Points"));
+        locations[(int)LocationID.orchard] = new Location("Orchard", locationUnlockLevels[(int)LocationID.orchard], quota, PlayerPrefs.GetInt("Orchard Points"));
         foreach (Location location in locations)
         {
             location.IsBelowLevel(playerLevel);
@@ -499,47 +499,47 @@ public class Main : MonoBehaviour
         // also need the player's level to have reached their unlock level.
         if (kitchenPoints > forageQuota)
         {
-            map.locks[0].gameObject.SetActive(true);
+            map.locks[(int)LocationID.kitchen].gameObject.SetActive(true);
         }
         else
         {
-            map.locks[0].gameObject.SetActive(false);
+            map.locks[(int)LocationID.kitchen].gameObject.SetActive(false);
         }
 
         if (gardenPoints > forageQuota)
         {
-            map.locks[1].gameObject.SetActive(true);
+            map.locks[(int)LocationID.garden].gameObject.SetActive(true);
 
         }
         else
         {
-            map.locks[1].gameObject.SetActive(false);
+            map.locks[(int)LocationID.garden].gameObject.SetActive(false);
         }
 
-        if (orchardPoints > forageQuota && playerLevel >= locationUnlockLevels[2])
+        if (orchardPoints > forageQuota && playerLevel >= locationUnlockLevels[(int)LocationID.orchard])
         {
-            map.locks[2].gameObject.SetActive(true);
+            map.locks[(int)LocationID.orchard].gameObject.SetActive(true);
 
         }
         else
         {
-            map.locks[2].gameObject.SetActive(false);
+            map.locks[(int)LocationID.orchard].gameObject.SetActive(false);
         }
 
-        if (hedgerowPoints > forageQuota && playerLevel >= locationUnlockLevels[3])
+        if (hedgerowPoints > forageQuota && playerLevel >= locationUnlockLevels[(int)LocationID.hedgerow])
         {
-            map.locks[3].gameObject.SetActive(true);
+            map.locks[(int)LocationID.hedgerow].gameObject.SetActive(true);
 
         }
         else
         {
-            map.locks[3].gameObject.SetActive(false);
+            map.locks[(int)LocationID.hedgerow].gameObject.SetActive(false);
         }
 
-        map.lockOffProgressBars[0].sliderValue = Mathf.InverseLerp(0, forageQuota, kitchenPoints);
-        map.lockOffProgressBars[1].sliderValue = Mathf.InverseLerp(0, forageQuota, gardenPoints);
-        map.lockOffProgressBars[3].sliderValue = Mathf.InverseLerp(0, forageQuota, hedgerowPoints);
-        map.lockOffProgressBars[2].sliderValue = Mathf.InverseLerp(0, forageQuota, orchardPoints);
+        map.lockOffProgressBars[(int)LocationID.kitchen].sliderValue = Mathf.InverseLerp(0, forageQuota, kitchenPoints);
+        map.lockOffProgressBars[(int)LocationID.garden].sliderValue = Mathf.InverseLerp(0, forageQuota, gardenPoints);
+        map.lockOffProgressBars[(int)LocationID.hedgerow].sliderValue = Mathf.InverseLerp(0, forageQuota, hedgerowPoints);
+        map.lockOffProgressBars[(int)LocationID.orchard].sliderValue = Mathf.InverseLerp(0, forageQuota, orchardPoints);
 
 
         //calculate for the season progress bar, and rotate it depending on the season

@@ -42,7 +42,7 @@ public class Tutorial : MonoBehaviour {
 		if (tutorialActive && tutorialStep < 10) {
 			// Hides the second map location until the player reaches step 10, keeping the first
 			// rounds on one location.
-			mainScript.map.locationButtons[1].gameObject.SetActiveRecursively (false);
+			mainScript.map.locationButtons[(int)LocationID.garden].gameObject.SetActiveRecursively (false);
 		}
 	}
 	
@@ -114,9 +114,9 @@ public class Tutorial : MonoBehaviour {
 			hugh.SpeakDialogue ("audio_014", HughExpression.excited);
 			tutorialActive = false;
 			PlayerPrefs.SetInt ("PlayedTutorial", 1);
-			// Set to 15 directly, without SetTutorialStep, so the stored step stays 13 and only
+			// Set directly, without SetTutorialStep, so the stored step stays 13 and only
 			// "PlayedTutorial" records the finish.
-			tutorialStep = 15;
+			tutorialStep = (int)TutorialMessage.completedTutorial;
 		} else if (PlayerPrefs.GetInt ("PlayedEnergyTutorial") == 0 && (m == TutorialMessage.usedEnergy || m == TutorialMessage.freeEnergy || m == TutorialMessage.clickedLockedLocation)) {
 			hugh.SpeakDialogue ("audio_055", HughExpression.happy);
 			PlayerPrefs.SetInt ("PlayedEnergyTutorial", 1);
