@@ -859,10 +859,10 @@ public class Main : MonoBehaviour
         if (location.IsAboveQuota())
         {
             SFX.instance.Woosh();
-            GameObject getEnergyPopup = Resources.Load("Prefabs/NothingLeftPopup") as GameObject;
-            GameObject nothingLeftPopup = Instantiate(getEnergyPopup, new Vector3(0f, 0f, 6f), Quaternion.identity) as GameObject;
+            GameObject nothingLeftPrefab = Resources.Load("Prefabs/NothingLeftPopup") as GameObject;
+            GameObject nothingLeftPopup = Instantiate(nothingLeftPrefab, new Vector3(0f, 0f, 6f), Quaternion.identity) as GameObject;
             nothingLeftPopup.transform.parent = map.centrePanel.transform;
-            nothingLeftPopup.transform.localScale = getEnergyPopup.transform.localScale;
+            nothingLeftPopup.transform.localScale = nothingLeftPrefab.transform.localScale;
             nothingLeftPopup.transform.localPosition = new Vector3(0, 0, -10);
 
             Analytics.Event("Start Level Fail Quota",
